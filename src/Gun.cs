@@ -319,9 +319,7 @@ public class Gun : MonoBehaviour
         if (cold <= 0&&bulletCount[GunType]>0&&!isReloading)
         {
             audioSource.PlayOneShot(GameManager.singleton.shot[GunType * 3 + UnityEngine.Random.Range(0, 3)]);
-            // Each shot raises bulletCount instead of lowering it, so the magazine never runs out
-            // through Fire() and the empty sound and reload check never trigger from shooting.
-            bulletCount[GunType]++;
+            bulletCount[GunType]--;
             GameManager.singleton.Shout(transform.position, 5f);
             GameObject temp;
             Drop tempDrop;
