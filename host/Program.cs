@@ -113,7 +113,11 @@ public static class Program
                 {
                     return w[0] + " KEY";
                 }
-                Driver.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true), w[0] == "press");
+                if (!Enum.TryParse(w[1], true, out KeyCode key) || !Enum.IsDefined(typeof(KeyCode), key) || char.IsDigit(w[1][0]))
+                {
+                    return "no key " + w[1];
+                }
+                Driver.Key(key, w[0] == "press");
                 return null;
             case "axis":
                 // The name may have spaces: "axis Mouse ScrollWheel 1".

@@ -37,6 +37,7 @@ namespace StandIn
             Input.axes.Clear();
             Input.mousePosition = Vector3.zero;
             AudioSource.played.Clear();
+            touches.Clear();
             Application.quitting = false;
             Time.timeScale = 1f;
             Cursor.visible = true;
@@ -131,10 +132,14 @@ namespace StandIn
 
         private static readonly Dictionary<GameObject, Vector2> touches = new Dictionary<GameObject, Vector2>();
 
-        // Presses a pointer on the object (at its centre) if none is down there yet, then drags it
+        // Presses a pointer on the active object (at its centre) if none is down there yet, then drags it
         // by (dx, dy) screen pixels from the press point.
         public static void Touch(GameObject target, float dx, float dy)
         {
+            if (!target.activeInHierarchy)
+            {
+                return;
+            }
             Vector2 press = Camera.main == null ? Vector2.zero : (Vector2)Camera.main.WorldToScreenPoint(target.transform.position);
             if (!touches.ContainsKey(target))
             {
@@ -170,6 +175,10 @@ namespace StandIn
         // Pointer down, up and click on the object, as a tap on it.
         public static void Click(GameObject target)
         {
+            if (!target.activeInHierarchy)
+            {
+                return;
+            }
             PointerEventData e = new PointerEventData();
             foreach (IPointerDownHandler h in target.GetComponents<IPointerDownHandler>())
             {
