@@ -10,7 +10,7 @@ using StandIn;
 
 public static class Scenes
 {
-    public const int PlayerLayer = 7, PropLayer = 8, ZombieLayer = 9, BulletLayer = 10, DrumLayer = 11, ItemLayer = 12;
+    public const int PlayerLayer = 7, PropLayer = 8, ZombieLayer = 9, BulletLayer = 10, DrumLayer = 11, ItemLayer = 12, ZombieFeetLayer = 13;
 
     // Open ground in the starting block (chunk 0,0 block 5,5): column 57 in row 53 is never a wall
     // tile nor holds a prop, and the band of rows 50..52 below it is always open.
@@ -198,6 +198,12 @@ public static class Scenes
         CircleCollider2D zombieShape = zombie.AddComponent<CircleCollider2D>();
         zombieShape.radius = 0.3f;
         zombieShape.offset = new Vector2(0f, 0.4f);
+        // A trigger, so the raised body does not hold the zombie off the walls; its feet do, as the
+        // path grid and the steering rays see them.
+        zombieShape.isTrigger = true;
+        GameObject zombieFeet = Child(zombie, "Feet");
+        zombieFeet.layer = ZombieFeetLayer;
+        zombieFeet.AddComponent<CircleCollider2D>().radius = 0.2f;
         Rigidbody2D zombieBody = zombie.AddComponent<Rigidbody2D>();
         zombieBody.drag = 10f;
         zombieBody.mass = 3f;
@@ -244,7 +250,8 @@ public static class Scenes
         drum.tag = "Drum";
         R(drum, "drum");
         drum.AddComponent<Drum>().enabled = false;
-        Solid(Child(drum, "DrumCollider"), DrumLayer, 0.5f, 0.5f);
+        // The drum stands on its half-unit cell and reaches past gun height (feet + 0.55), so shots from its row hit it.
+        Solid(Child(drum, "DrumCollider"), DrumLayer, 0.5f, 1.1f);
         gm.drumObj = drum;
 
         GameObject grenade = Child(prefabs, "Grenade");
