@@ -1007,6 +1007,19 @@ namespace UnityEngine
                     }
                 }
             }
+            // A body already sunk into a solid (the game snaps positions to its pixel grid) may
+            // slide on at that depth into the solids beside it, as it would on one long surface.
+            float sunk = 0f;
+            foreach (Pair p in solids)
+            {
+                sunk = Math.Max(sunk, p.depth0);
+            }
+            for (int i = 0; i < solids.Count; i++)
+            {
+                Pair p = solids[i];
+                p.depth0 = Math.Max(p.depth0, sunk);
+                solids[i] = p;
+            }
             float fx = dx, fy = dy;
             if (solids.Count > 0 && (dx != 0f || dy != 0f))
             {

@@ -94,7 +94,7 @@ public class JobTests
         Play.NoErrors();
     }
 
-    // Job 4: WASD, the phone stick and the gamepad stick move the player; a wall stops it; the camera leads; steps wake zombies and sound.
+    // Job 4: WASD, the phone stick and the gamepad stick move the player; a wall stops it (it slides along); the camera leads; steps wake and sound.
     [Fact]
     public void MoveByKeysStickAndPadStopsAtWallsWakesZombies()
     {
@@ -115,6 +115,8 @@ public class JobTests
         Assert.InRange(p.transform.position.y, 49.1f, 49.3f); // the wall below tops at y 49
         Assert.True(sleeper.enabled);
         Assert.Contains(Driver.Sounds, s => s.StartsWith("walk_"));
+        Play.Hold(KeyCode.D, 40);
+        Assert.True(p.transform.position.x > 57.1f); // slides along the wall, past the joint of two wall tiles at x 57
         Driver.Axis("Vertical", 1);
         Driver.Step(50);
         Assert.True(p.transform.position.y > 50.2f);
@@ -166,7 +168,7 @@ public class JobTests
         Driver.Step(30);
         Assert.Equal(0, gun.bulletCount[0]);
         Assert.Equal(new[] { "shot_0", "dryFir" }, Driver.Sounds.Where(s => s.StartsWith("dryFire_") || s.StartsWith("shot_")).Select(s => s.Substring(0, 6)));
-        Assert.Empty(Driver.All<Bullet>().Where(b => b.transform.root.name != "Prefabs"));
+        Assert.DoesNotContain(Driver.All<Bullet>(), b => b.transform.root.name != "Prefabs");
         Assert.Equal(5, zombie.hp);
         Play.NoErrors();
     }
