@@ -135,6 +135,8 @@ public static class Scenes
         Physics2D.IgnoreLayerCollision(BulletLayer, PlayerLayer);
         Physics2D.IgnoreLayerCollision(BulletLayer, ZombieLayer);
         Physics2D.IgnoreLayerCollision(BulletLayer, ItemLayer);
+        // Bullets find zombies with their own ray.
+        Physics2D.IgnoreLayerCollision(BulletLayer, ZombieFeetLayer);
         Sprite[] digits = new Sprite[10];
         for (int i = 0; i < 10; i++)
         {

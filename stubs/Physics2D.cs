@@ -879,6 +879,7 @@ namespace UnityEngine
                         b.force = Vector2.zero;
                     }
                 }
+                BodyContacts(bodies);
                 BodyTriggers(bodies);
                 HashSet<long> swap = touching;
                 touching = touchingNow;
@@ -955,7 +956,13 @@ namespace UnityEngine
             {
                 v = v * (1f / (1f + dt * b.drag));
             }
-            float dx = v.x * dt, dy = v.y * dt;
+            Move(b, v.x * dt, v.y * dt, v);
+        }
+
+        // Moves the body by (dx, dy), stopped and sliding at static solids, and leaves it with the
+        // velocity v less the parts that a solid stopped.
+        private static void Move(Rigidbody2D b, float dx, float dy, Vector2 v)
+        {
             own.Clear();
             ownShapes.Clear();
             float minX = float.PositiveInfinity, minY = float.PositiveInfinity;
@@ -1134,6 +1141,94 @@ namespace UnityEngine
                 return lo;
             }
             return 1f;
+        }
+
+        // Solid colliders of two moving bodies whose layers collide are pushed apart, each body by
+        // the other's share of the two masses (the rest when a static solid stops it), and lose the
+        // velocity with which they approach each other along the contact normal.
+        private static void BodyContacts(Rigidbody2D[] bodies)
+        {
+            moved.Clear();
+            foreach (Rigidbody2D b in bodies)
+            {
+                if (!Moves(b))
+                {
+                    continue;
+                }
+                foreach (Collider2D c in b.colliders)
+                {
+                    if (Live(c) && !c.isTrigger)
+                    {
+                        moved.Add(c);
+                    }
+                }
+            }
+            bool pushed = true;
+            for (int pass = 0; pass < 4 && pushed; pass++)
+            {
+                pushed = false;
+                for (int i = 0; i < moved.Count; i++)
+                {
+                    for (int j = i + 1; j < moved.Count; j++)
+                    {
+                        Collider2D a = moved[i], c = moved[j];
+                        if (ReferenceEquals(a.body, c.body) || !Collides(a, c))
+                        {
+                            continue;
+                        }
+                        Shape sa = a.WorldShape(), sc = c.WorldShape();
+                        float depth = Depth(sa, 0f, 0f, sc);
+                        if (depth <= -Skin)
+                        {
+                            continue;
+                        }
+                        Touch(a, c, false);
+                        if (depth <= 0f)
+                        {
+                            continue;
+                        }
+                        pushed = true;
+                        Rigidbody2D ba = a.body, bc = c.body;
+                        Vector2 n = Normal(sa, sc);
+                        float share = bc.mass / (ba.mass + bc.mass);
+                        Move(ba, -n.x * depth * share, -n.y * depth * share, ba.velocity);
+                        for (int k = 0; k < 2; k++)
+                        {
+                            depth = Depth(a.WorldShape(), 0f, 0f, c.WorldShape());
+                            if (depth > 0f)
+                            {
+                                Rigidbody2D other = k == 0 ? bc : ba;
+                                float sign = k == 0 ? 1f : -1f;
+                                Move(other, n.x * depth * sign, n.y * depth * sign, other.velocity);
+                            }
+                        }
+                        float closing = Vector2.Dot(bc.velocity - ba.velocity, n);
+                        if (closing < 0f)
+                        {
+                            float impulse = -closing / (1f / ba.mass + 1f / bc.mass);
+                            ba.velocity -= n * (impulse / ba.mass);
+                            bc.velocity += n * (impulse / bc.mass);
+                        }
+                    }
+                }
+            }
+        }
+
+        // The contact normal from shape a to shape b: between the centres of two circles, else
+        // along the axis on which their boxes overlap least.
+        private static Vector2 Normal(Shape a, Shape b)
+        {
+            float ex = b.x - a.x, ey = b.y - a.y;
+            if (a.circle && b.circle)
+            {
+                float len = (float)Math.Sqrt(ex * ex + ey * ey);
+                return len > 0f ? new Vector2(ex / len, ey / len) : new Vector2(1f, 0f);
+            }
+            if (a.hx + b.hx - Math.Abs(ex) < a.hy + b.hy - Math.Abs(ey))
+            {
+                return new Vector2(ex < 0f ? -1f : 1f, 0f);
+            }
+            return new Vector2(0f, ey < 0f ? -1f : 1f);
         }
 
         // Trigger overlaps between colliders of two moving bodies, one of them a trigger.

@@ -110,10 +110,12 @@ public class JobTests
         Assert.False(sleeper.enabled);
         Driver.Sounds.Clear();
         Driver.Touch(Driver.FindAny("PhoneMove"), 0, -100);
-        Driver.Step(150);
+        Driver.Step(30);
+        Assert.True(sleeper.enabled);
+        Object.Destroy(sleeper.gameObject); // awake, it would come and stand in the player's way
+        Driver.Step(120);
         Driver.Lift(Driver.FindAny("PhoneMove"));
         Assert.InRange(p.transform.position.y, 49.1f, 49.3f); // the wall below tops at y 49
-        Assert.True(sleeper.enabled);
         Assert.Contains(Driver.Sounds, s => s.StartsWith("walk_"));
         Play.Hold(KeyCode.D, 40);
         Assert.True(p.transform.position.x > 57.1f); // slides along the wall, past the joint of two wall tiles at x 57

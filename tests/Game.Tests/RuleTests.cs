@@ -465,4 +465,36 @@ public class RuleTests
         Assert.False(AStar.IsWall(114, 107));
         Play.NoErrors();
     }
+
+    // Physics (issue 13): zombies that chase the player stop at its edge, apart from each other, and its shots kill them there.
+    [Fact]
+    public void ZombiesStopAtThePlayersEdgeAndAreShotThere()
+    {
+        Play.Game();
+        Player p = Play.Player;
+        p.invincible = 1000;
+        Vector3 at = p.transform.position;
+        Zombie[] zombies = { Play.Zombie(at + new Vector3(3f, 0f)), Play.Zombie(at + new Vector3(0f, 3f)), Play.Zombie(at + new Vector3(2.12f, 2.12f)) };
+        Driver.Step(150);
+        float[] reach = zombies.Select(z => (z.transform.position - p.transform.position).magnitude).ToArray();
+        Assert.True(reach.Min() < 0.5f); // one has reached the player and stands at its edge
+        Assert.All(reach, d => Assert.True(d > 0.35f));
+        for (int i = 0; i < zombies.Length; i++)
+        {
+            for (int j = i + 1; j < zombies.Length; j++)
+            {
+                Assert.True((zombies[i].transform.position - zombies[j].transform.position).magnitude > 0.39f);
+            }
+        }
+        GameObject stick = Driver.FindAny("PhoneForward");
+        for (int k = 0; k < 40 && zombies.Any(z => z); k++)
+        {
+            Vector3 aim = zombies.First(z => z).transform.position - p.transform.position;
+            Driver.Touch(stick, aim.normalized.x * 100f, aim.normalized.y * 100f);
+            Driver.Step(5);
+        }
+        Driver.Lift(stick);
+        Assert.False(zombies.Any(z => z));
+        Play.NoErrors();
+    }
 }
