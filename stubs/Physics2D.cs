@@ -880,7 +880,7 @@ namespace UnityEngine
                     }
                 }
                 BodyContacts(bodies);
-                BodyTriggers(bodies);
+                BodyTriggers();
                 HashSet<long> swap = touching;
                 touching = touchingNow;
                 touchingNow = swap;
@@ -1145,10 +1145,12 @@ namespace UnityEngine
 
         // Solid colliders of two moving bodies whose layers collide are pushed apart, each body by
         // the other's share of the two masses (the rest when a static solid stops it), and lose the
-        // velocity with which they approach each other along the contact normal.
+        // velocity with which they approach each other along the contact normal. The live colliders
+        // of the moving bodies and their shapes, kept up to date, are left for BodyTriggers.
         private static void BodyContacts(Rigidbody2D[] bodies)
         {
             moved.Clear();
+            movedShapes.Clear();
             foreach (Rigidbody2D b in bodies)
             {
                 if (!Moves(b))
@@ -1157,9 +1159,10 @@ namespace UnityEngine
                 }
                 foreach (Collider2D c in b.colliders)
                 {
-                    if (Live(c) && !c.isTrigger)
+                    if (Live(c))
                     {
                         moved.Add(c);
+                        movedShapes.Add(c.WorldShape());
                     }
                 }
             }
@@ -1172,12 +1175,11 @@ namespace UnityEngine
                     for (int j = i + 1; j < moved.Count; j++)
                     {
                         Collider2D a = moved[i], c = moved[j];
-                        if (ReferenceEquals(a.body, c.body) || !Collides(a, c))
+                        if (a.isTrigger || c.isTrigger || ReferenceEquals(a.body, c.body) || !Collides(a, c))
                         {
                             continue;
                         }
-                        Shape sa = a.WorldShape(), sc = c.WorldShape();
-                        float depth = Depth(sa, 0f, 0f, sc);
+                        float depth = Depth(movedShapes[i], 0f, 0f, movedShapes[j]);
                         if (depth <= -Skin)
                         {
                             continue;
@@ -1189,18 +1191,21 @@ namespace UnityEngine
                         }
                         pushed = true;
                         Rigidbody2D ba = a.body, bc = c.body;
-                        Vector2 n = Normal(sa, sc);
+                        Vector2 n = Normal(movedShapes[i], movedShapes[j]);
                         float share = bc.mass / (ba.mass + bc.mass);
                         Move(ba, -n.x * depth * share, -n.y * depth * share, ba.velocity);
-                        for (int k = 0; k < 2; k++)
+                        Reshape(ba);
+                        depth = Depth(movedShapes[i], 0f, 0f, movedShapes[j]);
+                        if (depth > 0f)
                         {
-                            depth = Depth(a.WorldShape(), 0f, 0f, c.WorldShape());
-                            if (depth > 0f)
-                            {
-                                Rigidbody2D other = k == 0 ? bc : ba;
-                                float sign = k == 0 ? 1f : -1f;
-                                Move(other, n.x * depth * sign, n.y * depth * sign, other.velocity);
-                            }
+                            Move(bc, n.x * depth, n.y * depth, bc.velocity);
+                            Reshape(bc);
+                        }
+                        depth = Depth(movedShapes[i], 0f, 0f, movedShapes[j]);
+                        if (depth > 0f)
+                        {
+                            Move(ba, -n.x * depth, -n.y * depth, ba.velocity);
+                            Reshape(ba);
                         }
                         float closing = Vector2.Dot(bc.velocity - ba.velocity, n);
                         if (closing < 0f)
@@ -1210,6 +1215,18 @@ namespace UnityEngine
                             bc.velocity += n * (impulse / bc.mass);
                         }
                     }
+                }
+            }
+        }
+
+        // Brings the shapes kept for the body's colliders up to date after it was moved.
+        private static void Reshape(Rigidbody2D b)
+        {
+            for (int m = 0; m < moved.Count; m++)
+            {
+                if (ReferenceEquals(moved[m].body, b))
+                {
+                    movedShapes[m] = moved[m].WorldShape();
                 }
             }
         }
@@ -1231,32 +1248,10 @@ namespace UnityEngine
             return new Vector2(0f, ey < 0f ? -1f : 1f);
         }
 
-        // Trigger overlaps between colliders of two moving bodies, one of them a trigger.
-        private static void BodyTriggers(Rigidbody2D[] bodies)
+        // Trigger overlaps between colliders of two moving bodies, one of them a trigger, from the
+        // colliders and shapes that BodyContacts left.
+        private static void BodyTriggers()
         {
-            moved.Clear();
-            movedShapes.Clear();
-            bool anyTrigger = false;
-            foreach (Rigidbody2D b in bodies)
-            {
-                if (!Moves(b))
-                {
-                    continue;
-                }
-                foreach (Collider2D c in b.colliders)
-                {
-                    if (Live(c))
-                    {
-                        moved.Add(c);
-                        movedShapes.Add(c.WorldShape());
-                        anyTrigger |= c.isTrigger;
-                    }
-                }
-            }
-            if (!anyTrigger)
-            {
-                return;
-            }
             for (int i = 0; i < moved.Count; i++)
             {
                 Collider2D a = moved[i];
