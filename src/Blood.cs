@@ -112,9 +112,9 @@ public class Blood : MonoBehaviour
             _y += 100;
         }
         int _chunkX = (int)(transform.position.x / 100);
-        if (transform.position.x < 0) _chunkX--;
+        if (transform.position.x < 0 && _x > 0) _chunkX--;
         int _chunkY = (int)(transform.position.y / 100);
-        if (transform.position.y < 0) _chunkY--;
+        if (transform.position.y < 0 && _y > 0) _chunkY--;
         transform.parent = GroundManager.singleton.FindChunk(_chunkX, _chunkY).grounds[(int)(_x / 10), (int)(_y / 10)].transform;
     }
 }

@@ -151,9 +151,9 @@ public class Boom : MonoBehaviour
             }
             else if (cs[i].CompareTag("Player") && !flag)
             {
-                flag = true;
                 if ((cs[i].transform.position - transform.position).magnitude < 1)
                 {
+                    flag = true;
                     cs[i].GetComponent<Player>().Hit();
                 }
             }

@@ -81,9 +81,9 @@ public class Drop : MonoBehaviour
                 int chunkX = (int)(head.transform.position.x / 100);
                 // Integer cast truncates toward zero, so negative coordinates need one subtracted
                 // to floor; x = -30 gives chunk -1.
-                if (head.transform.position.x < 0) chunkX--;
+                if (head.transform.position.x < 0 && x > 0) chunkX--;
                 int chunkY = (int)(head.transform.position.y / 100);
-                if (head.transform.position.y < 0) chunkY--;
+                if (head.transform.position.y < 0 && y > 0) chunkY--;
                 head.transform.parent = GroundManager.singleton.FindChunk(chunkX, chunkY).grounds[(int)(x / 10), (int)(y / 10)].transform;
                 head.sortingLayerName = "Ground";
                 head.sortingOrder = 100;
@@ -110,9 +110,9 @@ public class Drop : MonoBehaviour
                 _y += 100;
             }
             int _chunkX = (int)(transform.position.x / 100);
-            if (transform.position.x < 0) _chunkX--;
+            if (transform.position.x < 0 && _x > 0) _chunkX--;
             int _chunkY = (int)(transform.position.y / 100);
-            if (transform.position.y < 0) _chunkY--;
+            if (transform.position.y < 0 && _y > 0) _chunkY--;
             transform.parent = GroundManager.singleton.FindChunk(_chunkX, _chunkY).grounds[(int)(_x / 10), (int)(_y / 10)].transform;
         }
     }

@@ -13,6 +13,8 @@ public class Drum : MonoBehaviour
     /// </summary>
     private int boomTime = 10;
     public int playerID;
+    // Set by the first Boom, so further hits or steps before the end-of-frame destroy do nothing.
+    private bool isBoom;
 
     public void Hit(int i)
     {
@@ -34,6 +36,11 @@ public class Drum : MonoBehaviour
 
     private void Boom()
     {
+        if (isBoom)
+        {
+            return;
+        }
+        isBoom = true;
         GameManager.singleton.Shout(transform.position, 6f);
         // Layer mask 2688 selects the layers hit by the blast within 1.5 units.
         Collider2D[] cs = Physics2D.OverlapCircleAll(transform.position, 1.5f, 2688);
@@ -99,9 +106,9 @@ public class Drum : MonoBehaviour
             }
             else if (cs[i].CompareTag("Player") && !flag)
             {
-                flag = true;
                 if ((cs[i].transform.position - transform.position).magnitude < 1)
                 {
+                    flag = true;
                     cs[i].GetComponent<Player>().Hit();
                 }
             }

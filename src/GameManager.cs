@@ -104,8 +104,11 @@ public class GameManager : MonoBehaviour
             if (isPhone)
                 phoneInput.SetActive(true);
             // Input is ignored for 0.2 seconds after unpausing, so the key or button that closed
-            // the pause menu does not also fire or throw in the same press.
+            // the pause menu does not also fire or throw in the same press. The fire and throw
+            // flags left from the paused frames are cleared for the same reason.
             block = 0.2f;
+            fier[0] = false;
+            boom[0] = false;
         }
     }
     private void Awake()
@@ -162,7 +165,7 @@ public class GameManager : MonoBehaviour
         {
             block -= Time.deltaTime;
             // The early return also skips clearing the input arrays, so the previous frame's
-            // values remain readable while blocked.
+            // move and aim values remain readable while blocked.
             return;
         }
         int playerNum = 0;

@@ -15,8 +15,8 @@ public class GroundManager : MonoBehaviour
     private List<ChunkManager> disenableChunk = new List<ChunkManager>();
     public ChunkManager[,] nowEnableChunks;
     /// <summary>
-    /// The first instance claims the singleton; a later one removes only this component, yet still
-    /// runs the rest of Awake and builds its own nine chunks.
+    /// The first instance claims the singleton; a later one removes this component and builds no
+    /// chunks.
     /// </summary>
     private void Awake()
     {
@@ -27,6 +27,7 @@ public class GroundManager : MonoBehaviour
         else
         {
             Destroy(this);
+            return;
         }
         nowPos = Vector2Int.zero;
         // Index [i, j] holds the chunk at (nowPos.x - 1 + i, nowPos.y - 1 + j), so [1, 1] is

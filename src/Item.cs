@@ -46,12 +46,12 @@ public class Item : MonoBehaviour
         float y1 = transform.position.y % 100f;
         if (y1 < 0) { y1 += 100f; }
         // Casting to int truncates toward zero, so negative positions step down one chunk; -3
-        // gives 0, which becomes -1. An exact negative multiple of 100, such as -100, gives -1
-        // then -2, while its remainder above gives 0.
+        // gives 0, which becomes -1. An exact negative multiple of 100, such as -100, already
+        // gives -1 with a remainder of 0 above, so it does not step down.
         int chunkX = (int)(transform.position.x / 100f);
-        if (transform.position.x < 0) { chunkX--; }
+        if (transform.position.x < 0 && x1 > 0) { chunkX--; }
         int chunkY = (int)(transform.position.y / 100f);
-        if (transform.position.y < 0) { chunkY--; }
+        if (transform.position.y < 0 && y1 > 0) { chunkY--; }
         // Chunks are 100 units wide and tiles 10, so the tile index is remainder / 10, in 0..9 on
         // each axis; 97 becomes tile 9.
         transform.parent = GroundManager.singleton.FindChunk(chunkX, chunkY).grounds[(int)(x1 / 10f), (int)(y1 / 10f)].transform;

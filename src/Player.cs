@@ -481,14 +481,14 @@ public class Player : MonoBehaviour
 
         if (ammos.Count > 0)
         {
-            item = Instantiate(GameManager.singleton.item, transform.position + new Vector3(Random.Range(0.75f, 0.1f), Random.Range(-0.25f, 0.25f)), Quaternion.Euler(Vector3.zero)).GetComponent<Item>();
+            item = Instantiate(GameManager.singleton.item, transform.position + new Vector3(Random.Range(0.5f, 0.75f), Random.Range(-0.25f, 0.25f)), Quaternion.Euler(Vector3.zero)).GetComponent<Item>();
             item.y = Random.Range(5f, 7f);
             item.itemType = ammos[Random.Range(0, ammos.Count)] + 3;
         }
 
         else
         {
-            item = Instantiate(GameManager.singleton.item, transform.position + new Vector3(Random.Range(0.75f, 0.1f), Random.Range(-0.25f, 0.25f)), Quaternion.Euler(Vector3.zero)).GetComponent<Item>();
+            item = Instantiate(GameManager.singleton.item, transform.position + new Vector3(Random.Range(0.5f, 0.75f), Random.Range(-0.25f, 0.25f)), Quaternion.Euler(Vector3.zero)).GetComponent<Item>();
             item.y = Random.Range(5f, 7f);
             item.itemType = 7;
         }

@@ -39,6 +39,7 @@ public class ShowText : MonoBehaviour
 
         else
         {
+            Destroy(material);
             Destroy(gameObject);
         }
     }

@@ -14,7 +14,7 @@ public class UI : MonoBehaviour
 	public UI_Gun_2 c;
 
 	private int gunType;
-	private int playerID;
+	public int playerID;
 
 	void Update()
 	{

@@ -15,13 +15,14 @@ public class Wall : MonoBehaviour
 		// Sorting order falls 32 per row, so lower rows draw over higher ones. The overlay offsets
 		// l stay under 32. For example, y = 2 gives -67.
 		layer = y * -32 - 3;
-		// Every tenth row uses the alternate sprites 6..11 and removes this component, so those
-		// rows get no overlays and no fade.
+		// Every tenth row uses the alternate sprites 6..11, removes this component and returns, so
+		// those rows get no overlays and no fade.
 		if (y % 10 == 0)
 		{
 			spriteRenderer.sprite = GameManager.singleton.walls[Random.Range(6, 12)];
 			spriteRenderer.sortingOrder = layer - 1;
 			Destroy(this);
+			return;
 		}
 		else
 		{

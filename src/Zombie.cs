@@ -123,13 +123,13 @@ public class Zombie : MonoBehaviour
                 }
                 continue;
             }
-            // Only the first Player collider found is considered. It is hit only within 1 unit,
-            // although the overlap reaches 1.5.
+            // Only the first Player collider found within 1 unit is hit, although the overlap
+            // reaches 1.5.
             if (!hitplayer && b[i].CompareTag("Player"))
             {
-                hitplayer = true;
                 if ((b[i].transform.position - transform.position).magnitude < 1)
                 {
+                    hitplayer = true;
                     b[i].GetComponent<Player>().Hit();
                 }
                 continue;
@@ -212,6 +212,7 @@ public class Zombie : MonoBehaviour
             if (boomTime <= 0)
             {
                 Boom(addict);
+                return;
             }
         }
         if (GameManager.singleton.isPaused)

@@ -77,6 +77,9 @@ public class JobTests
         Assert.DoesNotContain(Driver.All<Zombie>(), z => z.transform.parent == start.transform);
         Wall wall = Driver.All<Wall>().First(w => w.y == 44); // a wall ten rows below the camera
         Assert.Equal(0.2f, wall.spriteRenderer.color.a);
+        GameObject[] tenthRows = Driver.Objects.Where(o => o.name == "Wall(Clone)" && o.GetComponent<Wall>() == null).ToArray();
+        Assert.NotEmpty(tenthRows); // they drop their Wall script, with no overlays or lamps
+        Assert.All(tenthRows, o => Assert.Equal(0, o.transform.childCount));
         Play.Player.transform.position = new Vector3(157.5f, 53.5f);
         Driver.Step(2);
         Assert.Equal(new Vector2Int(1, 0), world.nowPos);
@@ -334,7 +337,12 @@ public class JobTests
         Assert.InRange(grenade.transform.position.y, 50f, 51f);
         Assert.Equal(57.5f, grenade.transform.position.x);
         Zombie zombie = Play.Zombie(grenade.transform.position + new Vector3(-1.2f, -0.4f));
-        Assert.Equal(30f, zombie.speed); // one that heeds lures: a fast one (50) ignores them
+        while (zombie.speed != 30f || zombie.type != 0) // one that heeds lures: a fast one (50) ignores them
+        {
+            zombie.gameObject.SetActive(false);
+            Object.Destroy(zombie.gameObject);
+            zombie = Play.Zombie(grenade.transform.position + new Vector3(-1.2f, -0.4f));
+        }
         int score = gm.score;
         Driver.Sounds.Clear();
         Driver.Step(85);
