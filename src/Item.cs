@@ -222,8 +222,7 @@ public class Item : MonoBehaviour
                         }
                         break;
                     case 4://冲锋枪
-                        // Same upgrade ladder as the pistol: 40 and then 50. The local names below
-                        // do not match the comments on the cases; the slot number is what counts.
+                        // Same upgrade ladder as the pistol: 40 and then 50.
                         int Smg = 1;
                         if (GameManager.singleton.player[playerID].gun.ableToUse[Smg])
                         {
@@ -276,34 +275,34 @@ public class Item : MonoBehaviour
                         }
                         break;
                     case 5://步枪
-                        int Shotgun = 2;
-                        if (GameManager.singleton.player[playerID].gun.ableToUse[Shotgun])
+                        int Rifle = 2;
+                        if (GameManager.singleton.player[playerID].gun.ableToUse[Rifle])
                         {
-                            if (GameManager.singleton.player[playerID].gun.bulletMax[Shotgun] < 25)
+                            if (GameManager.singleton.player[playerID].gun.bulletMax[Rifle] < 25)
                             {
                                 Destroy(gameObject);
                                 GameManager.singleton.audioSource.PlayOneShot(GameManager.singleton.grab[Random.Range(0, 6)]);
                                 isCollected = true;
-                                GameManager.singleton.player[playerID].gun.bulletMax[Shotgun] = 25;
-                                GameManager.singleton.player[playerID].gun.bulletCount[Shotgun] = 25;
-                                GameManager.singleton.player[playerID].gun.bulletLeft[Shotgun] += 50;
-                                if (GameManager.singleton.player[playerID].gun.bulletLeft[Shotgun] > 999)
+                                GameManager.singleton.player[playerID].gun.bulletMax[Rifle] = 25;
+                                GameManager.singleton.player[playerID].gun.bulletCount[Rifle] = 25;
+                                GameManager.singleton.player[playerID].gun.bulletLeft[Rifle] += 50;
+                                if (GameManager.singleton.player[playerID].gun.bulletLeft[Rifle] > 999)
                                 {
-                                    GameManager.singleton.player[playerID].gun.bulletLeft[Shotgun] = 999;
+                                    GameManager.singleton.player[playerID].gun.bulletLeft[Rifle] = 999;
                                 }
                                 Instantiate(GameManager.singleton.text, transform.position + Vector3.up * 0.5f, Quaternion.Euler(Vector3.zero)).GetComponent<ShowText>().text = "获得 步枪加长弹匣";
                             }
-                            else if (GameManager.singleton.player[playerID].gun.bulletMax[Shotgun] < 30)
+                            else if (GameManager.singleton.player[playerID].gun.bulletMax[Rifle] < 30)
                             {
                                 Destroy(gameObject);
                                 GameManager.singleton.audioSource.PlayOneShot(GameManager.singleton.grab[Random.Range(0, 6)]);
                                 isCollected = true;
-                                GameManager.singleton.player[playerID].gun.bulletMax[Shotgun] = 30;
-                                GameManager.singleton.player[playerID].gun.bulletCount[Shotgun] = 30;
-                                GameManager.singleton.player[playerID].gun.bulletLeft[Shotgun] += 60;
-                                if (GameManager.singleton.player[playerID].gun.bulletLeft[Shotgun] > 999)
+                                GameManager.singleton.player[playerID].gun.bulletMax[Rifle] = 30;
+                                GameManager.singleton.player[playerID].gun.bulletCount[Rifle] = 30;
+                                GameManager.singleton.player[playerID].gun.bulletLeft[Rifle] += 60;
+                                if (GameManager.singleton.player[playerID].gun.bulletLeft[Rifle] > 999)
                                 {
-                                    GameManager.singleton.player[playerID].gun.bulletLeft[Shotgun] = 999;
+                                    GameManager.singleton.player[playerID].gun.bulletLeft[Rifle] = 999;
                                 }
                                 Instantiate(GameManager.singleton.text, transform.position + Vector3.up * 0.5f, Quaternion.Euler(Vector3.zero)).GetComponent<ShowText>().text = "获得 步枪弹鼓";
                             }
@@ -320,42 +319,42 @@ public class Item : MonoBehaviour
                             Destroy(gameObject);
                             GameManager.singleton.audioSource.PlayOneShot(GameManager.singleton.grab[Random.Range(0, 6)]);
                             isCollected = true;
-                            GameManager.singleton.player[playerID].gun.ableToUse[Shotgun] = true;
-                            GameManager.singleton.player[playerID].gun.bulletCount[Shotgun] = 20;
-                            GameManager.singleton.player[playerID].gun.bulletLeft[Shotgun] = 40;
-                            GameManager.singleton.player[playerID].gun.GunType = Shotgun;
+                            GameManager.singleton.player[playerID].gun.ableToUse[Rifle] = true;
+                            GameManager.singleton.player[playerID].gun.bulletCount[Rifle] = 20;
+                            GameManager.singleton.player[playerID].gun.bulletLeft[Rifle] = 40;
+                            GameManager.singleton.player[playerID].gun.GunType = Rifle;
                             Instantiate(GameManager.singleton.text, transform.position + Vector3.up * 0.5f, Quaternion.Euler(Vector3.zero)).GetComponent<ShowText>().text = "获得 步枪";
                         }
                         break;
                     case 6://霰弹枪
-                        int Rifle = 3;
-                        if (GameManager.singleton.player[playerID].gun.ableToUse[Rifle])
+                        int Shotgun = 3;
+                        if (GameManager.singleton.player[playerID].gun.ableToUse[Shotgun])
                         {
-                            if (GameManager.singleton.player[playerID].gun.bulletMax[Rifle] < 8)
+                            if (GameManager.singleton.player[playerID].gun.bulletMax[Shotgun] < 8)
                             {
                                 Destroy(gameObject);
                                 GameManager.singleton.audioSource.PlayOneShot(GameManager.singleton.grab[Random.Range(0, 6)]);
                                 isCollected = true;
-                                GameManager.singleton.player[playerID].gun.bulletMax[Rifle] = 8;
-                                GameManager.singleton.player[playerID].gun.bulletCount[Rifle] = 8;
-                                GameManager.singleton.player[playerID].gun.bulletLeft[Rifle] += 16;
-                                if (GameManager.singleton.player[playerID].gun.bulletLeft[Rifle] > 999)
+                                GameManager.singleton.player[playerID].gun.bulletMax[Shotgun] = 8;
+                                GameManager.singleton.player[playerID].gun.bulletCount[Shotgun] = 8;
+                                GameManager.singleton.player[playerID].gun.bulletLeft[Shotgun] += 16;
+                                if (GameManager.singleton.player[playerID].gun.bulletLeft[Shotgun] > 999)
                                 {
-                                    GameManager.singleton.player[playerID].gun.bulletLeft[Rifle] = 999;
+                                    GameManager.singleton.player[playerID].gun.bulletLeft[Shotgun] = 999;
                                 }
                                 Instantiate(GameManager.singleton.text, transform.position + Vector3.up * 0.5f, Quaternion.Euler(Vector3.zero)).GetComponent<ShowText>().text = "获得 霰弹枪加长弹匣";
                             }
-                            else if (GameManager.singleton.player[playerID].gun.bulletMax[Rifle] < 10)
+                            else if (GameManager.singleton.player[playerID].gun.bulletMax[Shotgun] < 10)
                             {
                                 Destroy(gameObject);
                                 GameManager.singleton.audioSource.PlayOneShot(GameManager.singleton.grab[Random.Range(0, 6)]);
                                 isCollected = true;
-                                GameManager.singleton.player[playerID].gun.bulletMax[Rifle] = 10;
-                                GameManager.singleton.player[playerID].gun.bulletCount[Rifle] = 10;
-                                GameManager.singleton.player[playerID].gun.bulletLeft[Rifle] += 20;
-                                if (GameManager.singleton.player[playerID].gun.bulletLeft[Rifle] > 999)
+                                GameManager.singleton.player[playerID].gun.bulletMax[Shotgun] = 10;
+                                GameManager.singleton.player[playerID].gun.bulletCount[Shotgun] = 10;
+                                GameManager.singleton.player[playerID].gun.bulletLeft[Shotgun] += 20;
+                                if (GameManager.singleton.player[playerID].gun.bulletLeft[Shotgun] > 999)
                                 {
-                                    GameManager.singleton.player[playerID].gun.bulletLeft[Rifle] = 999;
+                                    GameManager.singleton.player[playerID].gun.bulletLeft[Shotgun] = 999;
                                 }
                                 Instantiate(GameManager.singleton.text, transform.position + Vector3.up * 0.5f, Quaternion.Euler(Vector3.zero)).GetComponent<ShowText>().text = "获得 霰弹枪弹鼓";
                             }
@@ -372,10 +371,10 @@ public class Item : MonoBehaviour
                             Destroy(gameObject);
                             GameManager.singleton.audioSource.PlayOneShot(GameManager.singleton.grab[Random.Range(0, 6)]);
                             isCollected = true;
-                            GameManager.singleton.player[playerID].gun.ableToUse[Rifle] = true;
-                            GameManager.singleton.player[playerID].gun.bulletCount[Rifle] = 5;
-                            GameManager.singleton.player[playerID].gun.bulletLeft[Rifle] = 10;
-                            GameManager.singleton.player[playerID].gun.GunType = Rifle;
+                            GameManager.singleton.player[playerID].gun.ableToUse[Shotgun] = true;
+                            GameManager.singleton.player[playerID].gun.bulletCount[Shotgun] = 5;
+                            GameManager.singleton.player[playerID].gun.bulletLeft[Shotgun] = 10;
+                            GameManager.singleton.player[playerID].gun.GunType = Shotgun;
                             Instantiate(GameManager.singleton.text, transform.position + Vector3.up * 0.5f, Quaternion.Euler(Vector3.zero)).GetComponent<ShowText>().text = "获得 霰弹枪";
                         }
                         break;
@@ -412,35 +411,35 @@ public class Item : MonoBehaviour
                         }
                         break;
                     case 9://步枪子弹
-                        int shotgun = 2;
-                        if (GameManager.singleton.player[playerID].gun.ableToUse[shotgun] && GameManager.singleton.player[playerID].gun.bulletLeft[shotgun] < 999)
-                        {
-                            Destroy(gameObject);
-                            GameManager.singleton.audioSource.PlayOneShot(GameManager.singleton.grab[Random.Range(0, 6)]);
-                            isCollected = true;
-                            int shotgunOSize = GameManager.singleton.player[playerID].gun.bulletLeft[shotgun];
-                            GameManager.singleton.player[playerID].gun.bulletLeft[shotgun] += 60;
-                            if (GameManager.singleton.player[playerID].gun.bulletLeft[shotgun] > 999)
-                            {
-                                GameManager.singleton.player[playerID].gun.bulletLeft[shotgun] = 999;
-                            }
-                            Instantiate(GameManager.singleton.text, transform.position + Vector3.up * 0.5f, Quaternion.Euler(Vector3.zero)).GetComponent<ShowText>().text = "获得 步枪子弹*" + (GameManager.singleton.player[playerID].gun.bulletLeft[shotgun] - shotgunOSize).ToString();
-                        }
-                        break;
-                    case 10://霰弹枪子弹
-                        int rifle = 3;
+                        int rifle = 2;
                         if (GameManager.singleton.player[playerID].gun.ableToUse[rifle] && GameManager.singleton.player[playerID].gun.bulletLeft[rifle] < 999)
                         {
                             Destroy(gameObject);
                             GameManager.singleton.audioSource.PlayOneShot(GameManager.singleton.grab[Random.Range(0, 6)]);
                             isCollected = true;
                             int rifleOSize = GameManager.singleton.player[playerID].gun.bulletLeft[rifle];
-                            GameManager.singleton.player[playerID].gun.bulletLeft[rifle] += 5;
+                            GameManager.singleton.player[playerID].gun.bulletLeft[rifle] += 60;
                             if (GameManager.singleton.player[playerID].gun.bulletLeft[rifle] > 999)
                             {
                                 GameManager.singleton.player[playerID].gun.bulletLeft[rifle] = 999;
                             }
-                            Instantiate(GameManager.singleton.text, transform.position + Vector3.up * 0.5f, Quaternion.Euler(Vector3.zero)).GetComponent<ShowText>().text = "获得 霰弹枪子弹*" + (GameManager.singleton.player[playerID].gun.bulletLeft[rifle] - rifleOSize).ToString();
+                            Instantiate(GameManager.singleton.text, transform.position + Vector3.up * 0.5f, Quaternion.Euler(Vector3.zero)).GetComponent<ShowText>().text = "获得 步枪子弹*" + (GameManager.singleton.player[playerID].gun.bulletLeft[rifle] - rifleOSize).ToString();
+                        }
+                        break;
+                    case 10://霰弹枪子弹
+                        int shotgun = 3;
+                        if (GameManager.singleton.player[playerID].gun.ableToUse[shotgun] && GameManager.singleton.player[playerID].gun.bulletLeft[shotgun] < 999)
+                        {
+                            Destroy(gameObject);
+                            GameManager.singleton.audioSource.PlayOneShot(GameManager.singleton.grab[Random.Range(0, 6)]);
+                            isCollected = true;
+                            int shotgunOSize = GameManager.singleton.player[playerID].gun.bulletLeft[shotgun];
+                            GameManager.singleton.player[playerID].gun.bulletLeft[shotgun] += 5;
+                            if (GameManager.singleton.player[playerID].gun.bulletLeft[shotgun] > 999)
+                            {
+                                GameManager.singleton.player[playerID].gun.bulletLeft[shotgun] = 999;
+                            }
+                            Instantiate(GameManager.singleton.text, transform.position + Vector3.up * 0.5f, Quaternion.Euler(Vector3.zero)).GetComponent<ShowText>().text = "获得 霰弹枪子弹*" + (GameManager.singleton.player[playerID].gun.bulletLeft[shotgun] - shotgunOSize).ToString();
                         }
                         break;
                     case 11://护甲
