@@ -90,7 +90,7 @@ public class Boom : MonoBehaviour
         Instantiate(GameManager.singleton.boomLit, transform.position, Quaternion.Euler(Vector3.zero));
         GameManager.singleton.audioSource.PlayOneShot(GameManager.singleton.explod[Random.Range(0, GameManager.singleton.explod.Length)]);
         GameManager.singleton.cameraShake = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f)).normalized * 0.2f;
-        bool flag = false;
+        bool hitplayer = false;
         for (int i = 0; i < cs.Length; i++)
         {
             if (cs[i].CompareTag("Zombie"))
@@ -127,9 +127,9 @@ public class Boom : MonoBehaviour
                             b = Instantiate(GameManager.singleton.blood, new Vector3(cs[i].transform.position.x, cs[i].transform.position.y), Quaternion.Euler(Vector3.zero)).GetComponent<Blood>();
                             b.type = false;
                             b.y = cs[i].transform.position.y + Random.Range(-0.3f, 0.3f);
-                            int i2 = 1 - Random.Range(0, 2) * 2;
-                            b.vy = i2 * (cs[i].transform.position - transform.position).normalized.y * Random.Range(1f, 2f);
-                            b.vx = i2 * (cs[i].transform.position - transform.position).normalized.x * Random.Range(1f, 2f);
+                            int pn = 1 - Random.Range(0, 2) * 2;
+                            b.vy = pn * (cs[i].transform.position - transform.position).normalized.y * Random.Range(1f, 2f);
+                            b.vx = pn * (cs[i].transform.position - transform.position).normalized.x * Random.Range(1f, 2f);
                         }
                         Destroy(z.gameObject);
                         Body body = Instantiate(GameManager.singleton.body, z.transform).GetComponent<Body>();
@@ -149,11 +149,11 @@ public class Boom : MonoBehaviour
                     }
                 }
             }
-            else if (cs[i].CompareTag("Player") && !flag)
+            else if (cs[i].CompareTag("Player") && !hitplayer)
             {
                 if ((cs[i].transform.position - transform.position).magnitude < 1)
                 {
-                    flag = true;
+                    hitplayer = true;
                     cs[i].GetComponent<Player>().Hit();
                 }
             }

@@ -105,9 +105,9 @@ public class Bullet : MonoBehaviour
                         b.y = hits[i].collider.transform.position.y + Random.Range(-0.3f, 0.3f);
                         // Gives either 1 or -1, sending each droplet forward or backward along the
                         // shot line.
-                        int i2 = 1 - Random.Range(0, 2) * 2;
-                        b.vy = i2 * v.normalized.y * Random.Range(1f, 2f);
-                        b.vx = i2 * v.normalized.x * Random.Range(1f, 2f);
+                        int pn = 1 - Random.Range(0, 2) * 2;
+                        b.vy = pn * v.normalized.y * Random.Range(1f, 2f);
+                        b.vx = pn * v.normalized.x * Random.Range(1f, 2f);
                     }
                     if (z.hp <= 0)
                     {

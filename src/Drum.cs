@@ -45,7 +45,7 @@ public class Drum : MonoBehaviour
         // Layer mask 2688 selects the layers hit by the blast within 1.5 units.
         Collider2D[] cs = Physics2D.OverlapCircleAll(transform.position, 1.5f, 2688);
         Instantiate(GameManager.singleton.boomLit, transform.position, Quaternion.Euler(Vector3.zero));
-        bool flag = false;
+        bool hitplayer = false;
         for (int i = 0; i < cs.Length; i++)
         {
             if (cs[i].CompareTag("Zombie"))
@@ -82,9 +82,9 @@ public class Drum : MonoBehaviour
                             b = Instantiate(GameManager.singleton.blood, new Vector3(cs[i].transform.position.x, cs[i].transform.position.y), Quaternion.Euler(Vector3.zero)).GetComponent<Blood>();
                             b.type = false;
                             b.y = cs[i].transform.position.y + Random.Range(-0.3f, 0.3f);
-                            int i2 = 1 - Random.Range(0, 2) * 2;
-                            b.vy = i2 * (cs[i].transform.position - transform.position).normalized.y * Random.Range(1f, 2f);
-                            b.vx = i2 * (cs[i].transform.position - transform.position).normalized.x * Random.Range(1f, 2f);
+                            int pn = 1 - Random.Range(0, 2) * 2;
+                            b.vy = pn * (cs[i].transform.position - transform.position).normalized.y * Random.Range(1f, 2f);
+                            b.vx = pn * (cs[i].transform.position - transform.position).normalized.x * Random.Range(1f, 2f);
                         }
                         Destroy(z.gameObject);
                         Body body = Instantiate(GameManager.singleton.body, z.transform).GetComponent<Body>();
@@ -104,11 +104,11 @@ public class Drum : MonoBehaviour
                     }
                 }
             }
-            else if (cs[i].CompareTag("Player") && !flag)
+            else if (cs[i].CompareTag("Player") && !hitplayer)
             {
                 if ((cs[i].transform.position - transform.position).magnitude < 1)
                 {
-                    flag = true;
+                    hitplayer = true;
                     cs[i].GetComponent<Player>().Hit();
                 }
             }

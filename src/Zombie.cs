@@ -97,11 +97,11 @@ public class Zombie : MonoBehaviour
                         Blood blood22 = Instantiate(GameManager.singleton.blood, new Vector3(b[i].transform.position.x, b[i].transform.position.y), Quaternion.Euler(Vector3.zero)).GetComponent<Blood>();
                         blood22.type = false;
                         blood22.y = b[i].transform.position.y + UnityEngine.Random.Range(-0.3F, 0.3F);
-                        // a is +1 or -1, so the drops spray either away from or back toward the
+                        // pn is +1 or -1, so the drops spray either away from or back toward the
                         // blast.
-                        int a = 1 - UnityEngine.Random.Range(0, 2) * 2;
-                        blood22.vy = a * (b[i].transform.position - transform.position).normalized.y * UnityEngine.Random.Range(1F, 2F);
-                        blood22.vx = a * (b[i].transform.position - transform.position).normalized.x * UnityEngine.Random.Range(1F, 2F);
+                        int pn = 1 - UnityEngine.Random.Range(0, 2) * 2;
+                        blood22.vy = pn * (b[i].transform.position - transform.position).normalized.y * UnityEngine.Random.Range(1F, 2F);
+                        blood22.vx = pn * (b[i].transform.position - transform.position).normalized.x * UnityEngine.Random.Range(1F, 2F);
                     }
                     // Destroy only takes effect at the end of the frame, so zombie.transform stays
                     // valid here for parenting the body and head below.
