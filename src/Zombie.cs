@@ -188,19 +188,19 @@ public class Zombie : MonoBehaviour
         {
             towards[i] = new Vector2(Mathf.Cos(Mathf.PI * 2 * (i / 16F)), Mathf.Sin(Mathf.PI * 2 * (i / 16F)));
         }
-        // A nonzero z forces the chunk lookup on the first awake step, because line 244 also
-        // triggers whenever old.z != 0.
+        // A nonzero z forces the chunk lookup on the first awake step, because the chunk check in
+        // FixedUpdate also triggers whenever old.z != 0.
         old = new Vector3Int(0, 0, 114514);
         speed = 30 + 20 * attractType;
         // The zombie stays idle for 0 to 39 fixed steps before acting.
         wake = UnityEngine.Random.Range(0, 40);
         // The animation speed is 0.5 at speed 30 and 1.5 at speed 50.
         anim.SetFloat("speed", 0.5F + (speed - 30) / 20);
-        hand[0].transform.parent.localEulerAngles = new Vector3(0, 0, (float)UnityEngine.Random.Range(0, 360));
+        hand[0].transform.parent.localEulerAngles = new Vector3(0, 0, UnityEngine.Random.Range(0, 360));
         hand[1].transform.parent.localEulerAngles = hand[0].transform.parent.localEulerAngles;
     }
 
-    private int addict;
+    private int playerID;
 
     private void FixedUpdate()
     {
@@ -211,7 +211,7 @@ public class Zombie : MonoBehaviour
             boomTime--;
             if (boomTime <= 0)
             {
-                Boom(addict);
+                Boom(playerID);
                 return;
             }
         }
@@ -233,7 +233,7 @@ public class Zombie : MonoBehaviour
             // d is the distance less 0.8, floored at 0.1 when closer than 0.9. The flash cycle is
             // d*20 steps and is lit for its second half. For example, at 2.8 units d = 2.0, so the
             // cycle is 40 steps, lit for steps 20 to 39, and the beep volume is (3-2)/3 ≈ 0.33.
-            float d = (GameManager.singleton.player[addict].transform.position - transform.position).magnitude;
+            float d = (GameManager.singleton.player[playerID].transform.position - transform.position).magnitude;
             if (d < 0.9F)
             {
                 d = 0.1F;
@@ -295,7 +295,7 @@ public class Zombie : MonoBehaviour
         }
         else
         {
-            target = GameManager.singleton.player[addict].transform.position;
+            target = GameManager.singleton.player[playerID].transform.position;
         }
         Attack(target);
         // The path is recomputed every 10 steps, or sooner when the zombie crosses into a new
@@ -305,17 +305,17 @@ public class Zombie : MonoBehaviour
             wait = 10;
             oldx = Mathf.FloorToInt(transform.position.x * 2);
             oldy = Mathf.FloorToInt(transform.position.y * 2);
-            if ((GameManager.singleton.player[addict].transform.position - transform.position).magnitude < 0.3F)
+            if ((GameManager.singleton.player[playerID].transform.position - transform.position).magnitude < 0.3F)
             {
                 goDirection = Vector2.zero;
             }
-            else if ((GameManager.singleton.player[addict].transform.position - transform.position).magnitude < 0.5F)
+            else if ((GameManager.singleton.player[playerID].transform.position - transform.position).magnitude < 0.5F)
             {
-                goDirection = (Vector2)GameManager.singleton.player[0].transform.position - (Vector2)transform.position;
+                goDirection = GameManager.singleton.player[playerID].transform.position - transform.position;
             }
             else
             {
-                Vector2 goPos = AStar.Find((Vector2)transform.position, (Vector2)target, 50);
+                Vector2 goPos = AStar.Find(transform.position, target, 50);
                 // A zero result from AStar.Find is treated as "no path" and the zombie stops.
                 if (goPos != Vector2.zero)
                 {
@@ -379,7 +379,7 @@ public class Zombie : MonoBehaviour
         // Exploding zombies go off on contact (under 0.8 units), but only while no lure exists.
         if (type == 1 && boom == null && magnitude < 0.8F)
         {
-            Boom(addict);
+            Boom(playerID);
             return;
         }
         if (magnitude < 5)
