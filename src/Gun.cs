@@ -589,18 +589,18 @@ public class Gun : MonoBehaviour
         // The reload lock is released before the flash, so the gun can fire again during the last
         // 0.1 s or so of the effect.
         isReloading = false;
-        float Temp = 0f;
-        while (Temp < 1f)
+        float litUp = 0f;
+        while (litUp < 1f)
         {
-            Temp = Temp + Time.deltaTime * 20f;
-            spriteRenderer.material.SetFloat("_LitUp", Temp);
+            litUp = litUp + Time.deltaTime * 20f;
+            spriteRenderer.material.SetFloat("_LitUp", litUp);
             yield return null;
         }
         yield return new WaitForSeconds(0.05f);
-        while (Temp > 0f)
+        while (litUp > 0f)
         {
-            Temp = Temp - Time.deltaTime * 20f;
-            spriteRenderer.material.SetFloat("_LitUp", Temp);
+            litUp = litUp - Time.deltaTime * 20f;
+            spriteRenderer.material.SetFloat("_LitUp", litUp);
             yield return null;
         }
         spriteRenderer.material.SetFloat("_LitUp", 0f);

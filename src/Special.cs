@@ -1,11 +1,11 @@
 using UnityEngine;
 
+/// <summary>
+/// Rising special-shot projectile, removed after 3 seconds.
+/// </summary>
 /// <see cref="Player.Special"/>
 public class Special : MonoBehaviour
 {
-    /// <summary>
-    /// Rising special-shot projectile, removed after 3 seconds.
-    /// </summary>
     private float t;
 
     private void Update()
