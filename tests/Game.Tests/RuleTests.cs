@@ -1,4 +1,4 @@
-// Rules from the issues, each through the real game scene (host/Scenes.cs) and the real scripts.
+// Rules the jobs rest on, each through the real game scene (host/Scenes.cs) and the real scripts.
 using System.Collections.Generic;
 using System.Linq;
 using StandIn;
@@ -466,7 +466,7 @@ public class RuleTests
         Play.NoErrors();
     }
 
-    // Physics (issue 13): zombies that chase the player stop at its edge, apart from each other, and its shots kill them there.
+    // Physics: zombies that chase the player stop at its edge, apart from each other, and its shots kill them there.
     [Fact]
     public void ZombiesStopAtThePlayersEdgeAndAreShotThere()
     {

@@ -4,7 +4,7 @@ using StandIn;
 using UnityEngine;
 using Xunit;
 
-public class JobTests
+public class TitleWorldAndWeaponJobTests
 {
     // Job 1: after 6 s any key plays the start sound, removes 1 and 2 and opens loading, which opens the game.
     [Fact]
@@ -128,7 +128,7 @@ public class JobTests
         Play.NoErrors();
     }
 
-    // Job 5 (issue 7): the aim stick pushed to its edge fires; bullets pierce two, knock back and wound; kills score, count, leave a body and a head; shells drop.
+    // Job 5: the aim stick pushed to its edge fires; bullets pierce two, knock back and wound; kills score, count, leave a body and a head; shells drop.
     [Fact]
     public void AimStickFiresPiercingBulletsThatWoundAndKill()
     {
@@ -156,7 +156,7 @@ public class JobTests
         Play.NoErrors();
     }
 
-    // Job 5 (issue 9): the gamepad stick and Fire shoot one round a shot; an empty magazine clicks and shoots nothing.
+    // Job 5: the gamepad stick and Fire shoot one round a shot; an empty magazine clicks and shoots nothing.
     [Fact]
     public void GamepadFireTakesOneRoundAndEmptyGunClicks()
     {
@@ -178,7 +178,7 @@ public class JobTests
         Play.NoErrors();
     }
 
-    // Job 6 (issue 9): R, the phone button and joystick 2 reload from the reserve; the pistol's reserve never runs out.
+    // Job 6: R, the phone button and joystick 2 reload from the reserve; the pistol's reserve never runs out.
     [Fact]
     public void ReloadByKeyPhoneAndPadRefillsFromReserve()
     {
@@ -245,7 +245,7 @@ public class JobTests
         return Play.Player.gun.GunType;
     }
 
-    // Job 8 (issue 6): the machine gun fires on by itself until empty; the empty gun is a bomb that, thrown, goes off and kills.
+    // Job 8: the machine gun fires on by itself until empty; the empty gun is a bomb that, thrown, goes off and kills.
     [Fact]
     public void MachineGunFiresItselfEmptyThenThrownBombGoesOff()
     {
@@ -280,7 +280,7 @@ public class JobTests
         Play.NoErrors();
     }
 
-    // Job 8 (issue 6): the bomb held too long goes off in the hand, hurts the player, and the slot is gone.
+    // Job 8: the bomb held too long goes off in the hand, hurts the player, and the slot is gone.
     [Fact]
     public void MachineGunBombHeldTooLongGoesOffInHandAndSlotIsGone()
     {
@@ -319,7 +319,7 @@ public class JobTests
         return gun;
     }
 
-    // Job 9 (issue 6): Q throws a grenade along the aim; lying there it lures a zombie, then goes off and kills it for the score.
+    // Job 9: Q throws a grenade along the aim; lying there it lures a zombie, then goes off and kills it for the score.
     [Fact]
     public void GrenadeThrownAlongAimLuresThenKillsForScore()
     {
@@ -358,7 +358,7 @@ public class JobTests
         Play.NoErrors();
     }
 
-    // Job 9 (issue 7): the phone grenade button throws one; its blast sets off a drum whose blast kills on; joystick 0 throws the next.
+    // Job 9: the phone grenade button throws one; its blast sets off a drum whose blast kills on; joystick 0 throws the next.
     [Fact]
     public void PhoneGrenadeSetsOffDrumInAChainAndPadThrowsNext()
     {

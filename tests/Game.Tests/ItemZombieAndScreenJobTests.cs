@@ -1,4 +1,4 @@
-// DESIGN.md jobs 10 to 18 (and issues 4 and 5), played through the scenes host/Scenes.cs builds
+// DESIGN.md jobs 10 to 18, played through the scenes host/Scenes.cs builds
 // and the game's own scripts, with seed 1.
 using System;
 using System.Linq;
@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using Xunit;
 
-public class JobTests2
+public class ItemZombieAndScreenJobTests
 {
     // The live copies of a script (not the prefabs').
     private static T[] Live<T>() where T : Component
@@ -185,8 +185,8 @@ public class JobTests2
         Play.NoErrors();
     }
 
-    [Fact] // Issue 4: a zombie with a wall between it and the player is led round the wall (down, then along its base) to the player.
-    public void Issue4_ZombieLedRoundWall()
+    [Fact] // Job 14: a zombie with a wall between it and the player is led round the wall (down, then along its base) to the player.
+    public void Job14_ZombieLedRoundWall()
     {
         Play.Game();
         Vector2 player = Play.Player.transform.position;
@@ -293,7 +293,7 @@ public class JobTests2
         Play.NoErrors();
     }
 
-    [Fact] // Job 18 and issue 5: through a kill, the shells, head, body and blood fall and stay on the ground block after the zombie is gone.
+    [Fact] // Job 18: through a kill, the shells, head, body and blood fall and stay on the ground block after the zombie is gone.
     public void Job18_KillEffectsStayOnGround()
     {
         Play.Game();
