@@ -37,7 +37,7 @@ public class UI_Kill : MonoBehaviour
 	{
 		animator.SetBool(s, true);
 		yield return new WaitForSeconds(0.1f);
-		animator.SetBool(s, false); ;
+		animator.SetBool(s, false);
 	}
 
 	private void Number()
